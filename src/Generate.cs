@@ -25,7 +25,8 @@ namespace FireFormPDF
         }
 
         /// <summary>
-        /// Adds one flattened page holding the given values. Names the template lacks are passed over.
+        /// Adds one flattened page holding the given values; a null value leaves the field empty. Names the
+        /// template lacks are passed over.
         /// </summary>
         public void ApplyDataToPage(List<FieldData> fields)
         {
@@ -34,7 +35,11 @@ namespace FireFormPDF
             var stamper = new PdfStamper(reader, output);
             foreach (var field in fields)
             {
-                var value = isRecipient && field.Name.StartsWith("RecipientTIN") ? MaskTIN(field.Value) : field.Value;
+                var value = field.Value ?? "";
+                if (isRecipient && field.Name.StartsWith("RecipientTIN"))
+                {
+                    value = MaskTIN(value);
+                }
                 stamper.AcroFields.SetField(field.Name, value);
             }
             stamper.FormFlattening = true;

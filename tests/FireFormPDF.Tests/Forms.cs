@@ -19,7 +19,6 @@ namespace FireFormPDF.Tests
                 FilerTIN = "98-7654321",
                 TransferorTIN = "123-45-6789",
                 TransferorName = transferorName,
-                StreetAddress = "2 Oak Ave",
                 CityStateZip = "Springfield, IL 62701",
                 AccountNumber = "ESC-17",
                 DateOfClosing = new DateTime(2023, 5, 1),
