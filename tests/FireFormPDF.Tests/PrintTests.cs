@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using FireFormInterfaces;
@@ -19,7 +20,7 @@ namespace FireFormPDF.Tests
             var spool = Directory.CreateTempSubdirectory().FullName;
             Environment.SetEnvironmentVariable("LP_SPOOL", spool);
             var print = new Print_5161_LSB_1099S_2023_FrVwng();
-            var parameters = new PrintParameters { PrePrintedOffset = new System.Drawing.PointF(10, 20), PrePrintedSizeOffset = new System.Drawing.SizeF(61.2f, 79.2f) };
+            var parameters = new PrintParameters { PrePrintedOffset = new PointF(10, 20), PrePrintedSizeOffset = new SizeF(61.2f, 79.2f) };
 
             print.Print(Forms.List("Ann", "Ben"), parameters);
 
