@@ -30,7 +30,7 @@ namespace FireFormPDF.Tests
             var moved = FirstLetterOf("Ann", new MemoryStream(File.ReadAllBytes(printed[0])));
             Assert.Equal(original.StartBaseLine.X * 1.1 + 10, moved.StartBaseLine.X, 1);
             Assert.Equal(original.StartBaseLine.Y * 1.1 - 20 - 79.2, moved.StartBaseLine.Y, 1);
-            Assert.Contains("Ben", FirstPageText(printed[1]));
+            Assert.Contains("Ben", Forms.PageTexts(new MemoryStream(File.ReadAllBytes(printed[1])))[0]);
             Directory.Delete(spool, true);
         }
 
@@ -51,14 +51,6 @@ namespace FireFormPDF.Tests
                 var letters = document.GetPage(1).Letters;
                 var text = string.Concat(letters.Select(letter => letter.Value));
                 return letters[text.IndexOf(word, StringComparison.Ordinal)];
-            }
-        }
-
-        private static string FirstPageText(string filename)
-        {
-            using (var document = PdfDocument.Open(filename))
-            {
-                return document.GetPage(1).Text;
             }
         }
     }
