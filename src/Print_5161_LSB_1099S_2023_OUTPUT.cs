@@ -56,7 +56,7 @@ namespace FireFormPDF.Forms2023
             var inputData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.ControlCopy, parameters.DefaultData);
             var assm = Assembly.GetExecutingAssembly();
             var resource = assm.GetManifestResourceStream(RESOURCE_NAME);
-            var generate = new Generate(resource, parameters.IsDraft, (parameters.PrintType == PrintParameters.PrintTypeEnum.Recipient ? true : false));
+            var generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Recipient);
             foreach (var item in inputData)
             {
                 generate.ApplyDataToPage(item);
@@ -90,7 +90,7 @@ namespace FireFormPDF.Forms2023
             var inputData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.ControlCopy, parameters.DefaultData);
             var assm = Assembly.GetExecutingAssembly();
             var resource = assm.GetManifestResourceStream(RESOURCE_NAME);
-            var generate = new Generate(resource, parameters.IsDraft, (parameters.PrintType == PrintParameters.PrintTypeEnum.Recipient ? true : false));
+            var generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Recipient);
             foreach (var item in inputData)
             {
                 generate.ApplyDataToPage(item);
