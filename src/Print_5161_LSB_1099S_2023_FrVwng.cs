@@ -28,8 +28,7 @@ namespace FireFormPDF.Forms2023
         public List<I_1099_S> ExtractOperableItems(List<object> objects)
         {
             var iType = typeof(I_1099_S);
-            var data = objects.Where(q => iType.IsAssignableFrom(q.GetType())).Select(q => (I_1099_S)q).ToList();
-            return data;
+            return objects.Where(q => iType.IsAssignableFrom(q.GetType())).Select(q => (I_1099_S)q).ToList();
         }
 
         public Stream PrintToPDF(List<object> forms, PrintParameters parameters)
@@ -46,8 +45,7 @@ namespace FireFormPDF.Forms2023
             {
                 // Needs the concrete _1099_S class. Another I_1099_S implementation becomes null
                 // through 'as', and the call throws.
-                var temp = (element as FireFormData.Forms2023._1099_S).ToFieldData();
-                data.Add(temp);
+                data.Add((element as FireFormData.Forms2023._1099_S).ToFieldData());
             }
             // A control copy switches FillFormsData to repeating each form per page instead of
             // packing forms. With one slot, both give one form per page.
@@ -81,8 +79,7 @@ namespace FireFormPDF.Forms2023
             var data = new List<List<FieldData>>();
             foreach (var element in elements)
             {
-                var temp = (element as FireFormData.Forms2023._1099_S).ToFieldData();
-                data.Add(temp);
+                data.Add((element as FireFormData.Forms2023._1099_S).ToFieldData());
             }
             var inputData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.ControlCopy, parameters.DefaultData);
             var assm = Assembly.GetExecutingAssembly();

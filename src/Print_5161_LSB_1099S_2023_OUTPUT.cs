@@ -32,8 +32,7 @@ namespace FireFormPDF.Forms2023
         public List<I_1099_S> ExtractOperableItems(List<object> objects)
         {
             var iType = typeof(I_1099_S);
-            var data = objects.Where(q => iType.IsAssignableFrom(q.GetType())).Select(q => (I_1099_S)q).ToList();
-            return data;
+            return objects.Where(q => iType.IsAssignableFrom(q.GetType())).Select(q => (I_1099_S)q).ToList();
         }
 
         public Stream PrintToPDF(List<object> forms, PrintParameters parameters)
@@ -50,8 +49,7 @@ namespace FireFormPDF.Forms2023
             {
                 // Only the concrete _1099_S class works here. Any other I_1099_S implementation
                 // makes the 'as' cast yield null, and ToFieldData then throws.
-                var temp = (element as FireFormData.Forms2023._1099_S).ToFieldData();
-                data.Add(temp);
+                data.Add((element as FireFormData.Forms2023._1099_S).ToFieldData());
             }
             var inputData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.ControlCopy, parameters.DefaultData);
             var assm = Assembly.GetExecutingAssembly();
@@ -84,8 +82,7 @@ namespace FireFormPDF.Forms2023
             var data = new List<List<FieldData>>();
             foreach (var element in elements)
             {
-                var temp = (element as FireFormData.Forms2023._1099_S).ToFieldData();
-                data.Add(temp);
+                data.Add((element as FireFormData.Forms2023._1099_S).ToFieldData());
             }
             var inputData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.ControlCopy, parameters.DefaultData);
             var assm = Assembly.GetExecutingAssembly();
